@@ -1,0 +1,601 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+using System.Diagnostics;
+
+namespace QuadeRio
+{
+	public partial class frmMainControl : System.Windows.Forms.Form
+	{
+        // Convert all Mbox files and close the Mbox writer afterwards
+        private void btnConvert_Click()
+		{
+			// Any exception not handled inside ends the whole batch here. The remaining files are
+			// skipped and only the exception message is shown, with no summary and no output
+			// folder opened.
+			try
+			{
+                // Get Directory path length
+                int srcDirLength = strSourceDirectory.Length;
+				int iCounter = 0;
+				// One pass per source file. The loop can end early, so the summary below also
+				// covers a partial run.
+				while (iCounter < srcMboxFiles.Count)
+				{
+                    // This is checked before each file, so setting this flag mid-run lets the
+                    // current file finish and stops before the next. The same flag picks the
+                    // cancel message after the loop.
+                    if (cda0ead987cdeb1ee47030339f820160a)
+                        break;
+
+                    // In the demo, the loop stops once c82ea1406845e1c908d2c05750465f6ea reaches
+                    // 1. This is tested before any folder is created for the next file.
+                    if (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1)
+                        break;
+
+                    string strMboxFileName;
+                    string sTemp = String.Empty;
+					strMboxFileName = String.Empty;
+
+					int iPos;
+                    // Only '\' is treated as a path separator anywhere in this method.
+                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+					if (iPos != -1)
+					{
+                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
+                        // Holds the file name with its extension, because it is set before the
+                        // extension is stripped from strMboxFileName.
+                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                            // Remove File Extension
+                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+					}
+
+					// Get the destination file path
+                    string strDstPath = String.Empty;
+                    string strParentDir = String.Empty;
+
+                    // The output gets a folder named after the last segment of the source
+                    // directory. For example, source "C:\Mail\Box" and output "D:\Out" give
+                    // "D:\Out\Box".
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+					{
+						strParentDir = strSourceDirectory.ToString().Substring(iPos + 1);
+						strDstPath = strParentDir;
+
+						// Create Directory with parent name
+						try
+						{
+							strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+							// A failure creating this folder is ignored, and the file still goes
+							// on to the subfolder step and conversion.
+							if (!Directory.Exists(strDstPath))
+							{
+								DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
+							}
+						}
+						catch
+						{
+						}
+					}
+					else
+					{
+                        // With no '\' in the source directory, output goes straight into the
+                        // output folder and no subfolders are rebuilt.
+                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+					}
+                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
+                    string sSrcMboxAllFileTempDir;
+
+                    // This is the file's path relative to the source directory. It assumes every
+                    // entry in srcMboxFiles starts with strSourceDirectory followed by exactly one
+                    // '\'. For example, "C:\Mail\Box\A\B\in.mbox" gives "A\B\in.mbox".
+                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+
+                    // Get the destination file path
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        // Here iPos only carries the entry test. Inside the loop it is reassigned
+                        // to the first '\' of the relative path, and the loop leaves through the
+                        // break once only the file name is left.
+                        while (iPos != -1)
+                        {
+                            // Store Folder path seperated by '\'
+                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+
+                            if (iPos == -1)
+                                break;
+
+                            // Peels off one folder level per pass. "A\B\in.mbox" adds "A", then
+                            // "B", giving "D:\Out\Box\A\B".
+                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+
+                            // Both branches extend strDstPath the same way, and only a missing
+                            // folder is created. This CreateDirectory is outside the inner try, so
+                            // a failure here ends the batch through the outer catch.
+                            if (!Directory.Exists(strDstPath + "\\" + sTemp))
+                            {
+                                strDstPath = strDstPath + "\\" + sTemp;
+                                DirectoryInfo AllFileDir = Directory.CreateDirectory(strDstPath);
+                            }
+                            else
+                                strDstPath = strDstPath + "\\" + sTemp;
+                
+                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                        }
+                    }
+
+                    // Convert the Mbox file
+                    ReadFolderStructure(iCounter, 4, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+
+                    // Advanced only after the conversion call, which receives iCounter as the file
+                    // index and 4 as its second argument. The other handlers pass 3, 10 and 9 and
+                    // otherwise share this loop.
+                    iCounter++;
+                }
+
+                // Runs after the loop whether it finished, was cancelled or hit the demo limit,
+                // and before any dialog appears. Setting the field to null keeps a later run from
+                // disposing it again.
+                if (c90f645bf6bab3105fe7fdd9c34f34370 != null)
+                {
+                    c90f645bf6bab3105fe7fdd9c34f34370.Dispose();
+                    c90f645bf6bab3105fe7fdd9c34f34370 = null;
+                }
+
+                string strMessage;
+                if (cda0ead987cdeb1ee47030339f820160a == true)
+                    strMessage = (string)resourceManager.GetObject("strConversionCancel");
+                else
+                    strMessage = (string)resourceManager.GetObject("strConversionDone");
+
+                // The summary ends with the trimmed output folder text.
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+
+                string strFinalPST = String.Empty;
+                // Explorer is opened on the parent of the output folder, with the trailing '\'
+                // kept: "D:\Out\Result" gives "D:\Out\". With no '\' in the output text,
+                // strFinalPST stays empty.
+                int lastPos = cb800a9cabcf04b09bec26c951587be27.Text.LastIndexOf('\\');
+                if (lastPos != -1)
+                {
+                    strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text.Substring(0);
+                    strFinalPST = strFinalPST.Remove(lastPos + 1);
+                }
+
+                SignedFileVerify();
+
+                DialogResult result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                // The demo notice follows every demo run, whether or not the limit stopped the
+                // loop.
+                if (blDemo)
+                {
+                    strMessage = (string)resourceManager.GetObject("strDemoLimit");
+                    result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                }
+
+                if (Directory.Exists(strFinalPST) == true)
+                {
+                    Process.Start("explorer.exe", strFinalPST);
+                }
+                // Any failure starting the file named by GetCaseDbName is ignored, so it cannot
+                // replace the summary already shown with an error.
+                try
+                {
+                    Process process = Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                }
+                catch
+                {
+                }
+			}
+			catch(Exception ex)
+			{
+				DialogResult result = MessageBox.Show(ex.Message);
+            }
+        }
+
+        // Convert each MBox into MSG
+        private void btnConvertMSG_each_Click()
+        {
+            // Same per-file steps as btnConvert_Click, except that nothing is disposed after the
+            // loop.
+            try
+            {
+                // Get Directory path length
+                int srcDirLength = strSourceDirectory.Length;
+                int iCounter = 0;
+                while (iCounter < srcMboxFiles.Count)
+                {
+                    if (cda0ead987cdeb1ee47030339f820160a)
+                        break;
+
+                    if (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1)
+                        break;
+
+                    string strMboxFileName = String.Empty;
+                    string sTemp = String.Empty;
+                    int iPos;
+                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    if (iPos != -1)
+                    {
+                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
+                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                            // Remove File Extension
+                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                    }
+
+                    // Get destination file path
+                    string strDstPath =string.Empty;
+                    string strParentDir = string.Empty;
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        strParentDir = strSourceDirectory.ToString().Substring(iPos + 1);
+
+                        strDstPath = strParentDir;
+                        // Create Directory with parent name
+                        try
+                        {
+                            strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+                            if (!Directory.Exists(strDstPath))
+                            {
+                                DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
+                            }
+                        }
+                        catch
+                        {
+                        }
+                    }
+                    else
+                    {
+                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                    }
+
+                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
+                    string sSrcMboxAllFileTempDir;
+                    // Same rule as in btnConvert_Click: each file path must start with
+                    // strSourceDirectory plus one '\'.
+                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+
+                    // Get the destination file path
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        // iPos is reused for the relative path, and the loop exits through the
+                        // break once no '\' is left.
+                        while (iPos != -1)
+                        {
+                            // Store Folder path seperated by '\'
+                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+
+                            if (iPos == -1)
+                                break;
+
+                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+
+                            if (!Directory.Exists(strDstPath + "\\" + sTemp))
+                            {
+                                strDstPath = strDstPath + "\\" + sTemp;
+                                DirectoryInfo AllFileDir = Directory.CreateDirectory(strDstPath);
+                            }
+                            else
+                                strDstPath = strDstPath + "\\" + sTemp;
+
+                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                        }
+
+                    }
+
+                    // Convert the Mbox file
+                    ReadFolderStructure(iCounter, 3, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+
+                    iCounter++;
+                }
+
+                string strMessage;
+                if (cda0ead987cdeb1ee47030339f820160a == true)
+                    strMessage = (string)resourceManager.GetObject("strConversionCancel");
+                else
+                    strMessage = (string)resourceManager.GetObject("strConversionDone");
+
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+
+                // Unlike btnConvert_Click, Explorer opens the output folder itself, not its
+                // parent.
+                string strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text;
+
+                SignedFileVerify();
+
+                TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strMessage = (string)resourceManager.GetObject("strDemoLimit");
+                    DialogResult result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                }
+
+                if (Directory.Exists(strFinalPST) == true)
+                {
+                    Process.Start("explorer.exe", strFinalPST);
+                }
+                // Errors from this start are ignored so the summary already shown stands.
+                try
+                {
+                    Process process = Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                }
+                catch
+                {
+                }
+            }
+            catch (Exception ex)
+            {
+                DialogResult result = MessageBox.Show(ex.Message);
+
+            }
+        }
+
+        // Convert each MBox into PDF
+        private void btnConvertPDF_each_Click()
+        {
+            // Same per-file steps as btnConvert_Click, except that nothing is disposed after the
+            // loop.
+            try
+            {
+                // Get Directory path length
+                int srcDirLength = strSourceDirectory.Length;
+                int iCounter = 0;
+                while (iCounter < srcMboxFiles.Count)
+                {
+                    // The cancel and demo checks are combined here but act the same as the two
+                    // separate checks in the other handlers.
+                    if (cda0ead987cdeb1ee47030339f820160a || (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1))
+                        break;
+
+                    string strMboxFileName = String.Empty;
+                    string sTemp = String.Empty;
+                    int iPos;
+                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    if (iPos != -1)
+                    {
+                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
+                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                            // Remove File Extension
+                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                    }
+
+                    // Get the destination file path
+                    string strDstPath = String.Empty;
+                    string strParentDir = String.Empty;
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        strParentDir = strSourceDirectory.ToString().Substring(iPos + 1);
+
+                        strDstPath = strParentDir;
+                        // Create Directory with parent name
+                        try
+                        {
+                            strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+                            if (!Directory.Exists(strDstPath))
+                            {
+                                DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
+                            }
+                        }
+                        catch
+                        {
+                        }
+                    }
+                    else
+                    {
+                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                    }
+
+                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
+                    string sSrcMboxAllFileTempDir;
+
+                    // Same rule: each file path must start with strSourceDirectory plus one '\'.
+                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+
+                    // Get the destination file path
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        while (iPos != -1)
+                        {
+                            // Store Folder path seperated by '\'
+                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+
+                            if (iPos == -1)
+                                break;
+
+                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+
+                            if (!Directory.Exists(strDstPath + "\\" + sTemp))
+                            {
+                                strDstPath = strDstPath + "\\" + sTemp;
+                                DirectoryInfo AllFileDir = Directory.CreateDirectory(strDstPath);
+                            }
+                            else
+                                strDstPath = strDstPath + "\\" + sTemp;
+
+                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                        }
+                    }
+
+                    // Convert the Mbox file
+                    ReadFolderStructure(iCounter, 10, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+
+                    iCounter++;
+                }
+
+                string strMessage;
+                if (cda0ead987cdeb1ee47030339f820160a == true)
+                    strMessage = (string)resourceManager.GetObject("strConversionCancel");
+                else
+                    strMessage = (string)resourceManager.GetObject("strConversionDone");
+
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+
+                // Explorer opens the output folder itself.
+                string strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text;
+
+                SignedFileVerify();
+
+                DialogResult result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                if (blDemo)
+                {
+                    strMessage = (string)resourceManager.GetObject("strDemoLimit");
+                    TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                }
+
+                if (Directory.Exists(strFinalPST) == true)
+                    Process.Start("explorer.exe", strFinalPST);
+
+                try
+                {
+                    Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                }
+                catch
+                {
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        // Convert each MBox into EML
+        private void btnConvertEML_Click()
+        {
+            // Same per-file steps as btnConvert_Click, except that nothing is disposed after the
+            // loop.
+            try
+            {
+                // Get Directory path length
+                int srcDirLength = strSourceDirectory.Length;
+                int iCounter;
+
+                // The for header does the increment that the other handlers write as iCounter++,
+                // so a break still leaves iCounter at the first unconverted file.
+                for (iCounter = 0; iCounter < srcMboxFiles.Count; iCounter++)
+                {
+                    if (cda0ead987cdeb1ee47030339f820160a)
+                        break;
+
+                    if (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1)
+                        break;
+
+                    string strMboxFileName = String.Empty;
+                    string sTemp = String.Empty;
+                    int iPos;
+                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    if (iPos != -1)
+                    {
+                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
+                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                            // Remove File Extension
+                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                    }
+
+                    // Get the destination path
+                    string strDstPath = String.Empty;
+                    string strParentDir = String.Empty;
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        strParentDir = strSourceDirectory.ToString().Substring(iPos + 1);
+
+                        strDstPath = strParentDir;
+                        // Create Directory with parent name
+                        try
+                        {
+                            strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+                            if (!Directory.Exists(strDstPath))
+                            {
+                                DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
+                            }
+                        }
+                        catch
+                        {
+                        }
+                    }
+                    else
+                    {
+                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                    }
+
+                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
+                    string sSrcMboxAllFileTempDir;
+
+                    // Same rule: each file path must start with strSourceDirectory plus one '\'.
+                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+
+                    // Get the destination file path
+                    if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
+                    {
+                        while (iPos != -1)
+                        {
+                            // Store Folder path seperated by '\'
+                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+
+                            if (iPos == -1)
+                                break;
+
+                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+
+                            if (!Directory.Exists(strDstPath + "\\" + sTemp))
+                            {
+                                strDstPath = strDstPath + "\\" + sTemp;
+                                DirectoryInfo AllFileDir = Directory.CreateDirectory(strDstPath);
+                            }
+                            else
+                                strDstPath = strDstPath + "\\" + sTemp;
+
+                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                        }
+                    }
+
+                    // Convert the Mbox file
+                    ReadFolderStructure(iCounter, 9, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+
+                }
+
+                string strMessage;
+                if (cda0ead987cdeb1ee47030339f820160a == true)
+                    strMessage = (string)resourceManager.GetObject("strConversionCancel");
+                else
+                    strMessage = (string)resourceManager.GetObject("strConversionDone");
+
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+
+                // Explorer opens the output folder itself.
+                string strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text;
+
+                SignedFileVerify();
+
+                DialogResult result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                // The demo notice follows every demo run, whether or not the limit stopped the
+                // loop.
+                if (blDemo)
+                {
+                    strMessage = (string)resourceManager.GetObject("strDemoLimit");
+                    result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
+                }
+                if (Directory.Exists(strFinalPST) == true)
+                {
+                    Process.Start("explorer.exe", strFinalPST);
+                }
+
+                try
+                {
+                    Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                }
+                catch
+                {
+                }
+            }
+            catch (Exception ex)
+            {
+                DialogResult result = MessageBox.Show(ex.Message);
+            }
+        }
+    }
+}
