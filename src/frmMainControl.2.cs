@@ -28,9 +28,9 @@ namespace QuadeRio
                     if (cda0ead987cdeb1ee47030339f820160a)
                         break;
 
-                    // In the demo, the loop stops once c82ea1406845e1c908d2c05750465f6ea reaches
+                    // In the demo, the loop stops once iPSTEmails reaches
                     // 1. This is tested before any folder is created for the next file.
-                    if (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1)
+                    if (blDemo == true && iPSTEmails >= 1)
                         break;
 
                     string strMboxFileName;
@@ -137,10 +137,10 @@ namespace QuadeRio
                 // Runs after the loop whether it finished, was cancelled or hit the demo limit,
                 // and before any dialog appears. Setting the field to null keeps a later run from
                 // disposing it again.
-                if (c90f645bf6bab3105fe7fdd9c34f34370 != null)
+                if (mbox != null)
                 {
-                    c90f645bf6bab3105fe7fdd9c34f34370.Dispose();
-                    c90f645bf6bab3105fe7fdd9c34f34370 = null;
+                    mbox.Dispose();
+                    mbox = null;
                 }
 
                 string strMessage;
@@ -209,7 +209,7 @@ namespace QuadeRio
                     if (cda0ead987cdeb1ee47030339f820160a)
                         break;
 
-                    if (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1)
+                    if (blDemo == true && iPSTEmails >= 1)
                         break;
 
                     string strMboxFileName = String.Empty;
@@ -346,7 +346,7 @@ namespace QuadeRio
                 {
                     // The cancel and demo checks are combined here but act the same as the two
                     // separate checks in the other handlers.
-                    if (cda0ead987cdeb1ee47030339f820160a || (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1))
+                    if (cda0ead987cdeb1ee47030339f820160a || (blDemo == true && iPSTEmails >= 1))
                         break;
 
                     string strMboxFileName = String.Empty;
@@ -480,7 +480,7 @@ namespace QuadeRio
                     if (cda0ead987cdeb1ee47030339f820160a)
                         break;
 
-                    if (blDemo == true && c82ea1406845e1c908d2c05750465f6ea >= 1)
+                    if (blDemo == true && iPSTEmails >= 1)
                         break;
 
                     string strMboxFileName = String.Empty;
