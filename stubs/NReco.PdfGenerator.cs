@@ -1,6 +1,9 @@
 // Stand-in for NReco.PdfGenerator (not served here): renders an HTML file into a PDF with
-// iTextSharp's HtmlWorker instead of wkhtmltopdf.
+// iTextSharp's HtmlWorker instead of wkhtmltopdf. HtmlWorker needs well-formed tags, so AngleSharp
+// first reads the page as a browser does (closing what the page leaves open) and writes it back.
 using System.IO;
+using System.Text.RegularExpressions;
+using AngleSharp.Html.Parser;
 using iTextSharp.text;
 using iTextSharp.text.html.simpleparser;
 using iTextSharp.text.pdf;
@@ -17,6 +20,10 @@ namespace NReco.PdfGenerator
 
         internal static void WritePdf(string html, string pdfPath)
         {
+            html = new HtmlParser().ParseDocument(html).DocumentElement.OuterHtml;
+            // HtmlWorker takes a table width in points or percent only: a width in pixels spans the
+            // page, as a browser engine shrinks a wide page to fit.
+            html = Regex.Replace(html, "width=\"\\d+px\"", "width=\"100%\"");
             using (FileStream stream = File.Create(pdfPath))
             {
                 var document = new Document(PageSize.A4);
