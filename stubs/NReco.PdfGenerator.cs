@@ -2,6 +2,7 @@
 // iTextSharp's HtmlWorker instead of wkhtmltopdf. HtmlWorker needs well-formed tags, so AngleSharp
 // first reads the page as a browser does (closing what the page leaves open) and writes it back.
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using AngleSharp.Html.Parser;
 using iTextSharp.text;
@@ -20,7 +21,11 @@ namespace NReco.PdfGenerator
 
         internal static void WritePdf(string html, string pdfPath)
         {
-            html = new HtmlParser().ParseDocument(html).DocumentElement.OuterHtml;
+            var page = new HtmlParser().ParseDocument(html);
+            // A picture whose file is missing is left out, as a browser leaves its place blank.
+            foreach (var image in page.Images.Where(i => !File.Exists(i.GetAttribute("src"))).ToList())
+                image.Remove();
+            html = page.DocumentElement.OuterHtml;
             // HtmlWorker takes a table width in points or percent only: a width in pixels spans the
             // page, as a browser engine shrinks a wide page to fit.
             html = Regex.Replace(html, "width=\"\\d+px\"", "width=\"100%\"");

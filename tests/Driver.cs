@@ -38,7 +38,7 @@ namespace QuadeRio.Tests
             return folder;
         }
 
-        public static void WriteContact(string path, string name, string email)
+        public static void WriteContact(string path, string name, string email, byte[] photo = null)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             var sender = new Sender(string.Empty, string.Empty, AddressType.Smtp, MessageFormat.TextOnly, false, false);
@@ -51,6 +51,7 @@ namespace QuadeRio.Tests
                 contact.SurName = name.Split(' ')[1];
                 contact.Email1 = new Address(email, name, AddressType.Smtp);
                 contact.MobileTelephoneNumber = "555-0107";
+                contact.ContactPicture = photo;
                 contact.Save(stream);
             }
         }

@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Aspose.Email.Storage.Pst;
+using iTextSharp.text.pdf;
 using MimeKit;
 using Xunit;
 using OutlookStorage = MsgReader.Outlook.Storage;
@@ -136,6 +139,12 @@ namespace QuadeRio.Tests
         [Fact]
         public void ReadFolderStructureWritesTheTypesTheWindowDoesNotOffer()
         {
+            using (var bitmap = new Bitmap(8, 8))
+            using (var photo = new MemoryStream())
+            {
+                bitmap.Save(photo, ImageFormat.Jpeg);
+                Driver.WriteContact(Path.Combine(source, "jane.msg"), "Jane Roe", "jane@example.org", photo.ToArray());
+            }
             var folder = new FolderInfo();
             foreach (int type in new[] { 0, 1, 2, 5, 6 })
             {
@@ -152,10 +161,14 @@ namespace QuadeRio.Tests
             Assert.Contains("<strong>Jane Roe", MimeMessage.Load(Path.Combine(output, "Jane Roe.eml")).HtmlBody);
             foreach (string pdf in new[] { "Jane Roe_preview.pdf", "Jane Roe.pdf" })
             {
-                var reader = new iTextSharp.text.pdf.PdfReader(Path.Combine(output, pdf));
+                var reader = new PdfReader(Path.Combine(output, pdf));
                 Assert.True(reader.NumberOfPages > 0);
                 reader.Close();
             }
+            // Type 5 embeds the contact's photo, its one attachment, in the PDF.
+            var preview = new PdfReader(Path.Combine(output, "Jane Roe_preview.pdf"));
+            Assert.NotNull(preview.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
+            preview.Close();
         }
     }
 }
