@@ -28,7 +28,7 @@ namespace QuadeRio.Tests
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(folder, "stubs", "explorer.exe")))
                 folder = Path.GetDirectoryName(folder.TrimEnd('/'));
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(folder, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(folder, "stubs") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }
 
         public static string NewFolder(string name)
