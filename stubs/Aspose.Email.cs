@@ -128,30 +128,29 @@ namespace Aspose.Email
             if (options == SaveOptions.DefaultHtml)
                 File.WriteAllBytes(fileName, BodyEncoding.GetBytes(HtmlBody ?? string.Empty));
             else if (options == SaveOptions.DefaultMhtml)
-                WriteTo(fileName, new MultipartRelated { Root = new TextPart(TextFormat.Html) { Text = HtmlBody ?? string.Empty } });
+                Prepare(new MultipartRelated { Root = new TextPart(TextFormat.Html) { Text = HtmlBody ?? string.Empty } }).WriteTo(fileName);
             else
-                WriteTo(fileName, body.ToMessageBody());
+                Prepare(body.ToMessageBody()).WriteTo(fileName);
         }
 
         // The message as MIME text in 7 bits, lines ending in '\n': the form an mbox holds.
         internal string ToMboxText()
         {
-            message.Body = body.ToMessageBody();
-            message.Prepare(EncodingConstraint.SevenBit);
             FormatOptions options = FormatOptions.Default.Clone();
             options.NewLineFormat = NewLineFormat.Unix;
             using (var stream = new MemoryStream())
             {
-                message.WriteTo(options, stream);
+                Prepare(body.ToMessageBody()).WriteTo(options, stream);
                 return Encoding.ASCII.GetString(stream.ToArray());
             }
         }
 
-        private void WriteTo(string fileName, MimeEntity content)
+        // The message with this content, encoded in 7 bits.
+        private MimeMessage Prepare(MimeEntity content)
         {
             message.Body = content;
             message.Prepare(EncodingConstraint.SevenBit);
-            message.WriteTo(fileName);
+            return message;
         }
     }
 }

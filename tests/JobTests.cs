@@ -159,14 +159,12 @@ namespace QuadeRio.Tests
                 Assert.Equal("jane@example.org", msg.Contact.Email1EmailAddress);
             }
             Assert.Contains("<strong>Jane Roe", MimeMessage.Load(Path.Combine(output, "Jane Roe.eml")).HtmlBody);
-            foreach (string pdf in new[] { "Jane Roe_preview.pdf", "Jane Roe.pdf" })
-            {
-                var reader = new PdfReader(Path.Combine(output, pdf));
-                Assert.True(reader.NumberOfPages > 0);
-                reader.Close();
-            }
+            var printed = new PdfReader(Path.Combine(output, "Jane Roe.pdf"));
+            Assert.True(printed.NumberOfPages > 0);
+            printed.Close();
             // Type 5 embeds the contact's photo, its one attachment, in the PDF.
             var preview = new PdfReader(Path.Combine(output, "Jane Roe_preview.pdf"));
+            Assert.True(preview.NumberOfPages > 0);
             Assert.NotNull(preview.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
             preview.Close();
         }
