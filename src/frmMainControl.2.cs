@@ -10,9 +10,9 @@ namespace QuadeRio
         // Convert all Mbox files and close the Mbox writer afterwards
         private void btnConvert_Click()
 		{
-			// Any exception not handled inside ends the whole batch here. The remaining files are
-			// skipped and only the exception message is shown, with no summary and no output
-			// folder opened.
+			// Any exception not handled inside ends the whole batch here. The Mbox writer is closed,
+			// the remaining files are skipped and only the exception message is shown, with no
+			// summary and no output folder opened.
 			try
 			{
                 // Get Directory path length
@@ -190,6 +190,11 @@ namespace QuadeRio
 			}
 			catch(Exception ex)
 			{
+                if (mbox != null)
+                {
+                    mbox.Dispose();
+                    mbox = null;
+                }
 				DialogResult result = MessageBox.Show(ex.Message);
             }
         }
