@@ -926,8 +926,10 @@ namespace QuadeRio
                                     if (strFileName != null)
                                     {
                                         strFileName = System.IO.Path.GetFileName(strFileName);
-                                        attach.Save(folderPath + "\\" + strFileName);
                                         string tempFilename = folderPath + "\\" + strFileName;
+                                        if (System.IO.File.Exists(tempFilename))
+                                            tempFilename = folderPath + "\\" + num.ToString() + "_" + strFileName;
+                                        attach.Save(tempFilename);
                                         var fileSpec = iTextSharp.text.pdf.PdfFileSpecification.FileEmbedded(writer, tempFilename, tempFilename, null);
                                         writer.AddFileAttachment(tempFilename, fileSpec);
                                         if (System.IO.File.Exists(tempFilename))

@@ -145,6 +145,8 @@ namespace QuadeRio.Tests
                 bitmap.Save(photo, ImageFormat.Jpeg);
                 Driver.WriteContact(Path.Combine(source, "jane.msg"), "Jane Roe", "jane@example.org", photo.ToArray());
             }
+            // A file of the user's that has the photo attachment's name stays as it was.
+            File.WriteAllText(Path.Combine(output, "ContactPicture.jpg"), "kept");
             var folder = new FolderInfo();
             foreach (int type in new[] { 0, 1, 2, 5, 6 })
             {
@@ -167,6 +169,7 @@ namespace QuadeRio.Tests
             Assert.True(preview.NumberOfPages > 0);
             Assert.NotNull(preview.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
             preview.Close();
+            Assert.Equal("kept", File.ReadAllText(Path.Combine(output, "ContactPicture.jpg")));
         }
     }
 }
