@@ -358,7 +358,7 @@ namespace QuadeRio
 
                     stringMsg.Append("<table border=\"0\" cellspacing=\"0\" cellpadding=\"0\" width=\"799px\">");
                     stringMsg.Append("<tbody><tr><td style=\"padding-left: 0px;\">");
-                    stringMsg.Append("<div style=\"font-family: verdana; font-size: 11px;\"><strong>Email:</strong></div></td><td><div style=\"font-family: verdana; color: rgb(0, 51, 153); font-size: 9.5pt;\"><strong>" + instance_Contact.Email);
+                    stringMsg.Append("<div style=\"font-family: verdana; font-size: 11px;\"><strong>Email:</strong></div></td><td><div style=\"font-family: verdana; color: rgb(0, 51, 153); font-size: 9.5pt;\"><strong>" + instance_Contact.Email.Replace("<", "&lt;").Replace(">", "&gt;"));
                     stringMsg.Append("</strong></div></td>");
                     stringMsg.Append("</tr></tbody></table>");
 
@@ -1049,7 +1049,7 @@ namespace QuadeRio
                             try
                             {
                                 if (aspMsg11.From.ToString().Length > 0)
-                                    msg = msg + "<tr><td><STRONG>" + "From:</STRONG>&nbsp;</td>" + "<td>" + aspMsg11.From.ToString() + "</td></tr>";
+                                    msg = msg + "<tr><td><STRONG>" + "From:</STRONG>&nbsp;</td>" + "<td>" + aspMsg11.From.ToString().Replace("<", "&lt;").Replace(">", "&gt;") + "</td></tr>";
                             }
                             catch
                             {
@@ -1057,7 +1057,7 @@ namespace QuadeRio
                             try
                             {
                                 if (aspMsg11.To.ToString().Length > 0)
-                                    msg = msg + "<tr><td><STRONG>" + "To:</STRONG>&nbsp;</td><td>" + aspMsg11.To.ToString() + "</td></tr>";
+                                    msg = msg + "<tr><td><STRONG>" + "To:</STRONG>&nbsp;</td><td>" + aspMsg11.To.ToString().Replace("<", "&lt;").Replace(">", "&gt;") + "</td></tr>";
                             }
                             catch
                             {
@@ -1065,7 +1065,7 @@ namespace QuadeRio
                             try
                             {
                                 if (aspMsg11.CC.Count > 0)
-                                    msg = msg + "<tr><td><STRONG>" + "Cc:</STRONG>&nbsp;</td><td>" + aspMsg11.CC.ToString() + "</td></tr>";
+                                    msg = msg + "<tr><td><STRONG>" + "Cc:</STRONG>&nbsp;</td><td>" + aspMsg11.CC.ToString().Replace("<", "&lt;").Replace(">", "&gt;") + "</td></tr>";
                             }
                             catch
                             {
@@ -1073,7 +1073,7 @@ namespace QuadeRio
                             try
                             {
                                 if (aspMsg11.Bcc.Count > 0)
-                                    msg = msg + "<tr><td><STRONG>" + "Bcc:</STRONG>&nbsp;</td><td>" + aspMsg11.Bcc.ToString() + "</td></tr>";
+                                    msg = msg + "<tr><td><STRONG>" + "Bcc:</STRONG>&nbsp;</td><td>" + aspMsg11.Bcc.ToString().Replace("<", "&lt;").Replace(">", "&gt;") + "</td></tr>";
                             }
                             catch
                             {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Aspose.Email.Storage.Pst;
@@ -170,6 +171,15 @@ namespace QuadeRio.Tests
             Assert.NotNull(preview.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
             preview.Close();
             Assert.Equal("kept", File.ReadAllText(Path.Combine(output, "ContactPicture.jpg")));
+
+            // Type 6 prints an address written as a name and <address> in the printer's header, the
+            // To row and the card, and reads none of them as a tag.
+            Driver.WriteContact(Path.Combine(source, "ann.msg"), "Ann Lee", "Ann Lee <ann@example.org>");
+            using (var form = new frmMainControl())
+                form.ReadFolderStructure(1, 6, folder, output, Path.Combine(source, "ann.msg"), "");
+            var printedAnn = new PdfReader(Path.Combine(output, "Ann Lee.pdf"));
+            Assert.Equal(3, Regex.Matches(Encoding.ASCII.GetString(printedAnn.GetPageContent(1)), "<ann@example.org>").Count);
+            printedAnn.Close();
         }
     }
 }
