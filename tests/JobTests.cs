@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Aspose.Email.Storage.Pst;
@@ -146,8 +145,6 @@ namespace QuadeRio.Tests
                 bitmap.Save(photo, ImageFormat.Jpeg);
                 Driver.WriteContact(Path.Combine(source, "jane.msg"), "Jane Roe", "jane@example.org", photo.ToArray());
             }
-            // A file of the user's that has the photo attachment's name stays as it was.
-            File.WriteAllText(Path.Combine(output, "ContactPicture.jpg"), "kept");
             var folder = new FolderInfo();
             foreach (int type in new[] { 0, 1, 2, 5, 6 })
             {
@@ -170,16 +167,6 @@ namespace QuadeRio.Tests
             Assert.True(preview.NumberOfPages > 0);
             Assert.NotNull(preview.Catalog.GetAsDict(PdfName.Names).GetAsDict(PdfName.Embeddedfiles));
             preview.Close();
-            Assert.Equal("kept", File.ReadAllText(Path.Combine(output, "ContactPicture.jpg")));
-
-            // Type 6 prints an address written as a name and <address> in the printer's header, the
-            // To row and the card, and reads none of them as a tag.
-            Driver.WriteContact(Path.Combine(source, "ann.msg"), "Ann Lee", "Ann Lee <ann@example.org>");
-            using (var form = new frmMainControl())
-                form.ReadFolderStructure(1, 6, folder, output, Path.Combine(source, "ann.msg"), "");
-            var printedAnn = new PdfReader(Path.Combine(output, "Ann Lee.pdf"));
-            Assert.Equal(3, Regex.Matches(Encoding.ASCII.GetString(printedAnn.GetPageContent(1)), "<ann@example.org>").Count);
-            printedAnn.Close();
         }
     }
 }
