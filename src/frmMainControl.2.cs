@@ -25,7 +25,7 @@ namespace QuadeRio
                     // This is checked before each file, so setting this flag mid-run lets the
                     // current file finish and stops before the next. The same flag picks the
                     // cancel message after the loop.
-                    if (cda0ead987cdeb1ee47030339f820160a)
+                    if (blCancel)
                         break;
 
                     // In the demo, the loop stops once iPSTEmails reaches
@@ -45,7 +45,7 @@ namespace QuadeRio
                         strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
                         // Holds the file name with its extension, because it is set before the
                         // extension is stripped from strMboxFileName.
-                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        strCurrentFileName = strMboxFileName;
                         if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
                             strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
@@ -66,7 +66,7 @@ namespace QuadeRio
 						// Create Directory with parent name
 						try
 						{
-							strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+							strDstPath = txtOutput.Text + "\\" + strDstPath;
 							// A failure creating this folder is ignored, and the file still goes
 							// on to the subfolder step and conversion.
 							if (!Directory.Exists(strDstPath))
@@ -82,7 +82,7 @@ namespace QuadeRio
 					{
                         // With no '\' in the source directory, output goes straight into the
                         // output folder and no subfolders are rebuilt.
-                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                        strDstPath = txtOutput.Text;
 					}
                     string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
                     string sSrcMboxAllFileTempDir;
@@ -144,22 +144,22 @@ namespace QuadeRio
                 }
 
                 string strMessage;
-                if (cda0ead987cdeb1ee47030339f820160a == true)
+                if (blCancel == true)
                     strMessage = (string)resourceManager.GetObject("strConversionCancel");
                 else
                     strMessage = (string)resourceManager.GetObject("strConversionDone");
 
                 // The summary ends with the trimmed output folder text.
-                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
                 string strFinalPST = String.Empty;
                 // Explorer is opened on the parent of the output folder, with the trailing '\'
                 // kept: "D:\Out\Result" gives "D:\Out\". With no '\' in the output text,
                 // strFinalPST stays empty.
-                int lastPos = cb800a9cabcf04b09bec26c951587be27.Text.LastIndexOf('\\');
+                int lastPos = txtOutput.Text.LastIndexOf('\\');
                 if (lastPos != -1)
                 {
-                    strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text.Substring(0);
+                    strFinalPST = txtOutput.Text.Substring(0);
                     strFinalPST = strFinalPST.Remove(lastPos + 1);
                 }
 
@@ -182,7 +182,7 @@ namespace QuadeRio
                 // replace the summary already shown with an error.
                 try
                 {
-                    Process process = Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                    Process process = Process.Start(GetCaseDbName(txtOutput.Text.Trim()));
                 }
                 catch
                 {
@@ -211,7 +211,7 @@ namespace QuadeRio
                 int iCounter = 0;
                 while (iCounter < srcMboxFiles.Count)
                 {
-                    if (cda0ead987cdeb1ee47030339f820160a)
+                    if (blCancel)
                         break;
 
                     if (blDemo == true && iPSTEmails >= 1)
@@ -224,7 +224,7 @@ namespace QuadeRio
                     if (iPos != -1)
                     {
                         strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
-                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        strCurrentFileName = strMboxFileName;
                         if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
                             strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
@@ -241,7 +241,7 @@ namespace QuadeRio
                         // Create Directory with parent name
                         try
                         {
-                            strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+                            strDstPath = txtOutput.Text + "\\" + strDstPath;
                             if (!Directory.Exists(strDstPath))
                             {
                                 DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
@@ -253,7 +253,7 @@ namespace QuadeRio
                     }
                     else
                     {
-                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                        strDstPath = txtOutput.Text;
                     }
 
                     string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
@@ -297,16 +297,16 @@ namespace QuadeRio
                 }
 
                 string strMessage;
-                if (cda0ead987cdeb1ee47030339f820160a == true)
+                if (blCancel == true)
                     strMessage = (string)resourceManager.GetObject("strConversionCancel");
                 else
                     strMessage = (string)resourceManager.GetObject("strConversionDone");
 
-                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
                 // Unlike btnConvert_Click, Explorer opens the output folder itself, not its
                 // parent.
-                string strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text;
+                string strFinalPST = txtOutput.Text;
 
                 SignedFileVerify();
 
@@ -324,7 +324,7 @@ namespace QuadeRio
                 // Errors from this start are ignored so the summary already shown stands.
                 try
                 {
-                    Process process = Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                    Process process = Process.Start(GetCaseDbName(txtOutput.Text.Trim()));
                 }
                 catch
                 {
@@ -351,7 +351,7 @@ namespace QuadeRio
                 {
                     // The cancel and demo checks are combined here but act the same as the two
                     // separate checks in the other handlers.
-                    if (cda0ead987cdeb1ee47030339f820160a || (blDemo == true && iPSTEmails >= 1))
+                    if (blCancel || (blDemo == true && iPSTEmails >= 1))
                         break;
 
                     string strMboxFileName = String.Empty;
@@ -361,7 +361,7 @@ namespace QuadeRio
                     if (iPos != -1)
                     {
                         strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
-                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        strCurrentFileName = strMboxFileName;
                         if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
                             strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
@@ -378,7 +378,7 @@ namespace QuadeRio
                         // Create Directory with parent name
                         try
                         {
-                            strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+                            strDstPath = txtOutput.Text + "\\" + strDstPath;
                             if (!Directory.Exists(strDstPath))
                             {
                                 DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
@@ -390,7 +390,7 @@ namespace QuadeRio
                     }
                     else
                     {
-                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                        strDstPath = txtOutput.Text;
                     }
 
                     string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
@@ -431,15 +431,15 @@ namespace QuadeRio
                 }
 
                 string strMessage;
-                if (cda0ead987cdeb1ee47030339f820160a == true)
+                if (blCancel == true)
                     strMessage = (string)resourceManager.GetObject("strConversionCancel");
                 else
                     strMessage = (string)resourceManager.GetObject("strConversionDone");
 
-                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
                 // Explorer opens the output folder itself.
-                string strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text;
+                string strFinalPST = txtOutput.Text;
 
                 SignedFileVerify();
 
@@ -455,7 +455,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                    Process.Start(GetCaseDbName(txtOutput.Text.Trim()));
                 }
                 catch
                 {
@@ -482,7 +482,7 @@ namespace QuadeRio
                 // so a break still leaves iCounter at the first unconverted file.
                 for (iCounter = 0; iCounter < srcMboxFiles.Count; iCounter++)
                 {
-                    if (cda0ead987cdeb1ee47030339f820160a)
+                    if (blCancel)
                         break;
 
                     if (blDemo == true && iPSTEmails >= 1)
@@ -495,7 +495,7 @@ namespace QuadeRio
                     if (iPos != -1)
                     {
                         strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
-                        c22a2f191ff7214972718819dbfb0b5b6 = strMboxFileName;
+                        strCurrentFileName = strMboxFileName;
                         if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
                             strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
@@ -512,7 +512,7 @@ namespace QuadeRio
                         // Create Directory with parent name
                         try
                         {
-                            strDstPath = cb800a9cabcf04b09bec26c951587be27.Text + "\\" + strDstPath;
+                            strDstPath = txtOutput.Text + "\\" + strDstPath;
                             if (!Directory.Exists(strDstPath))
                             {
                                 DirectoryInfo dirInfo = Directory.CreateDirectory(strDstPath);
@@ -524,7 +524,7 @@ namespace QuadeRio
                     }
                     else
                     {
-                        strDstPath = cb800a9cabcf04b09bec26c951587be27.Text;
+                        strDstPath = txtOutput.Text;
                     }
 
                     string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
@@ -564,15 +564,15 @@ namespace QuadeRio
                 }
 
                 string strMessage;
-                if (cda0ead987cdeb1ee47030339f820160a == true)
+                if (blCancel == true)
                     strMessage = (string)resourceManager.GetObject("strConversionCancel");
                 else
                     strMessage = (string)resourceManager.GetObject("strConversionDone");
 
-                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + cb800a9cabcf04b09bec26c951587be27.Text.Trim();
+                strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
                 // Explorer opens the output folder itself.
-                string strFinalPST = cb800a9cabcf04b09bec26c951587be27.Text;
+                string strFinalPST = txtOutput.Text;
 
                 SignedFileVerify();
 
@@ -591,7 +591,7 @@ namespace QuadeRio
 
                 try
                 {
-                    Process.Start(GetCaseDbName(cb800a9cabcf04b09bec26c951587be27.Text.Trim()));
+                    Process.Start(GetCaseDbName(txtOutput.Text.Trim()));
                 }
                 catch
                 {

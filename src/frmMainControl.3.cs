@@ -19,9 +19,9 @@ namespace QuadeRio
         private string strSourceDirectory;
         private ArrayList srcMboxFiles = new ArrayList();
         // Cancel was clicked.
-        private bool cda0ead987cdeb1ee47030339f820160a;
+        private bool blCancel;
         // The name of the file being converted.
-        private string c22a2f191ff7214972718819dbfb0b5b6;
+        private string strCurrentFileName;
         private ResourceManager resourceManager = new ResourceManager(typeof(frmMainControl));
         private string strMessageBoxCaption;
 
@@ -39,7 +39,7 @@ namespace QuadeRio
             strSourceDirectory = strFolder.Replace('/', '\\');
             srcMboxFiles = new ArrayList();
             iPSTEmails = 0;
-            cda0ead987cdeb1ee47030339f820160a = false;
+            blCancel = false;
             iSaveFormatIndex = cmbFormat.SelectedIndex == 2 ? 8 : 0;
             try
             {
@@ -63,7 +63,7 @@ namespace QuadeRio
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            cda0ead987cdeb1ee47030339f820160a = true;
+            blCancel = true;
         }
 
         // Shows the count and lets the window handle its clicks, so Cancel works during a run.

@@ -18,7 +18,7 @@ namespace QuadeRio
             this.lblSource = new System.Windows.Forms.Label();
             this.txtSource = new System.Windows.Forms.TextBox();
             this.lblOutput = new System.Windows.Forms.Label();
-            this.cb800a9cabcf04b09bec26c951587be27 = new System.Windows.Forms.TextBox();
+            this.txtOutput = new System.Windows.Forms.TextBox();
             this.lblFormat = new System.Windows.Forms.Label();
             this.cmbFormat = new System.Windows.Forms.ComboBox();
             this.radioButton10 = new System.Windows.Forms.RadioButton();
@@ -48,11 +48,11 @@ namespace QuadeRio
             this.lblOutput.Name = "lblOutput";
             this.lblOutput.Text = "Output folder:";
             // 
-            // cb800a9cabcf04b09bec26c951587be27
+            // txtOutput
             // 
-            this.cb800a9cabcf04b09bec26c951587be27.Location = new System.Drawing.Point(150, 42);
-            this.cb800a9cabcf04b09bec26c951587be27.Name = "cb800a9cabcf04b09bec26c951587be27";
-            this.cb800a9cabcf04b09bec26c951587be27.Size = new System.Drawing.Size(360, 20);
+            this.txtOutput.Location = new System.Drawing.Point(150, 42);
+            this.txtOutput.Name = "txtOutput";
+            this.txtOutput.Size = new System.Drawing.Size(360, 20);
             // 
             // lblFormat
             // 
@@ -119,7 +119,7 @@ namespace QuadeRio
             this.Controls.Add(this.lblSource);
             this.Controls.Add(this.txtSource);
             this.Controls.Add(this.lblOutput);
-            this.Controls.Add(this.cb800a9cabcf04b09bec26c951587be27);
+            this.Controls.Add(this.txtOutput);
             this.Controls.Add(this.lblFormat);
             this.Controls.Add(this.cmbFormat);
             this.Controls.Add(this.radioButton10);
@@ -138,7 +138,7 @@ namespace QuadeRio
         private System.Windows.Forms.Label lblSource;
         private System.Windows.Forms.TextBox txtSource;
         private System.Windows.Forms.Label lblOutput;
-        private System.Windows.Forms.TextBox cb800a9cabcf04b09bec26c951587be27;
+        private System.Windows.Forms.TextBox txtOutput;
         private System.Windows.Forms.Label lblFormat;
         private System.Windows.Forms.ComboBox cmbFormat;
         private System.Windows.Forms.RadioButton radioButton10;

@@ -78,7 +78,7 @@ namespace QuadeRio.Tests
             {
                 form.Show();
                 Find<TextBox>(form, "txtSource").Text = source;
-                Find<TextBox>(form, "cb800a9cabcf04b09bec26c951587be27").Text = output;
+                Find<TextBox>(form, "txtOutput").Text = output;
                 Find<ComboBox>(form, "cmbFormat").SelectedIndex = format;
                 Find<RadioButton>(form, "radioButton11").Checked = oneVcf;
                 timer.Tick += (s, e) =>

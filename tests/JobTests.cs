@@ -37,7 +37,7 @@ namespace QuadeRio.Tests
                 foreach (frmMainControl form in Application.OpenForms.OfType<frmMainControl>().ToList())
                 {
                     names.Add(form.Text);
-                    names.AddRange(new[] { "txtSource", "cb800a9cabcf04b09bec26c951587be27", "cmbFormat", "radioButton10", "radioButton11", "btnStart", "btnCancel", "lblCount" }
+                    names.AddRange(new[] { "txtSource", "txtOutput", "cmbFormat", "radioButton10", "radioButton11", "btnStart", "btnCancel", "lblCount" }
                         .Where(name => form.Controls.Find(name, true).Length == 1));
                     form.Close();
                 }
