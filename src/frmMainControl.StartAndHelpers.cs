@@ -76,7 +76,7 @@ namespace QuadeRio
         // The base name of an output file: the message's subject (the contact's name), else the
         // source file's name without its extension, with the characters that a file name can't hold
         // replaced by '_'.
-        private string GetAttachmentTriggerValue(Aspose.Email.Mapi.MapiMessage getMsg, Aspose.Email.MailMessage aspMsg, int num, string strTreePath)
+        private string GetOutputFileName(Aspose.Email.Mapi.MapiMessage getMsg, Aspose.Email.MailMessage aspMsg, int num, string strTreePath)
         {
             string fName = aspMsg.Subject == null ? string.Empty : aspMsg.Subject.Trim();
             if (fName == string.Empty)

@@ -446,7 +446,7 @@ namespace QuadeRio
                     {
                         string fName = string.Empty;
                         string Filenametopdf = string.Empty;
-                        fName = GetAttachmentTriggerValue(getMsg, aspMsg, num, strTreePath);
+                        fName = GetOutputFileName(getMsg, aspMsg, num, strTreePath);
                         Filenametopdf = folderPath + "\\" + fName + ".msg";
                         if (System.IO.File.Exists(Filenametopdf))
                         {
@@ -472,7 +472,7 @@ namespace QuadeRio
                         {
                             string fName = string.Empty;
                             string Filenametopdf = string.Empty;
-                            fName = GetAttachmentTriggerValue(getMsg, aspMsg, num, strTreePath);
+                            fName = GetOutputFileName(getMsg, aspMsg, num, strTreePath);
                             Filenametopdf = folderPath + "\\" + fName + ".MHTML";
                             if (System.IO.File.Exists(Filenametopdf))
                             {
@@ -506,7 +506,7 @@ namespace QuadeRio
                             {
                                 string fName = string.Empty;
                                 string Filenametopdf = string.Empty;
-                                fName = GetAttachmentTriggerValue(getMsg, aspMsg, num, strTreePath);
+                                fName = GetOutputFileName(getMsg, aspMsg, num, strTreePath);
                                 Filenametopdf = folderPath + "\\" + fName + ".html";
                                 if (System.IO.File.Exists(Filenametopdf))
                                 {
@@ -678,7 +678,7 @@ namespace QuadeRio
                     {
                         string fName = string.Empty;
                         string Filenameeml = string.Empty;
-                        fName = GetAttachmentTriggerValue(getMsg, aspMsg, num, strTreePath);
+                        fName = GetOutputFileName(getMsg, aspMsg, num, strTreePath);
                         Filenameeml = folderPath + "\\" + fName + ".eml";
                         if (System.IO.File.Exists(Filenameeml))
                         {
@@ -863,7 +863,7 @@ namespace QuadeRio
                             System.IO.File.WriteAllBytes(fName_pdf, System.Text.Encoding.UTF8.GetBytes(msg));
                             string fName11 = string.Empty;
                             string Filenametopdf = string.Empty;
-                            fName11 = GetAttachmentTriggerValue(getMsg, aspMsg, num, strTreePath);
+                            fName11 = GetOutputFileName(getMsg, aspMsg, num, strTreePath);
                             Filenametopdf = folderPath + "\\" + fName11 + "_preview.pdf";
                             if (System.IO.File.Exists(Filenametopdf))
                             {
@@ -1119,7 +1119,7 @@ namespace QuadeRio
 
                             string fName11 = string.Empty;
                             string Filenametopdf = string.Empty;
-                            fName11 = GetAttachmentTriggerValue(getMsg, aspMsg11, num, strTreePath);
+                            fName11 = GetOutputFileName(getMsg, aspMsg11, num, strTreePath);
                             Filenametopdf = folderPath + "\\" + fName11 + ".pdf";
                             if (System.IO.File.Exists(Filenametopdf))
                             {
@@ -1160,7 +1160,7 @@ namespace QuadeRio
                         {
                             string fName = string.Empty;
                             string Filenetml = string.Empty;
-                            fName = GetAttachmentTriggerValue(getMsg, aspMsg, num, strTreePath);
+                            fName = GetOutputFileName(getMsg, aspMsg, num, strTreePath);
                             Filenetml = folderPath + "\\" + fName + ".vcf";
                             if (System.IO.File.Exists(Filenetml))
                             {
