@@ -7,8 +7,8 @@ namespace QuadeRio
 {
 	public partial class frmMainControl : System.Windows.Forms.Form
 	{
-        // Convert all Mbox files and close the Mbox writer afterwards
-        private void btnConvert_Click()
+        // Convert all contacts into one Mbox file per folder and close the Mbox writer afterwards
+        private void ConvertToMbox()
 		{
 			// Any exception not handled inside ends the whole batch here. The Mbox writer is closed,
 			// the remaining files are skipped and only the exception message is shown, with no
@@ -199,10 +199,10 @@ namespace QuadeRio
             }
         }
 
-        // Convert each MBox into MSG
-        private void btnConvertMSG_each_Click()
+        // Convert each contact into an HTML or MHTML file
+        private void ConvertToHtml()
         {
-            // Same per-file steps as btnConvert_Click, except that nothing is disposed after the
+            // Same per-file steps as ConvertToMbox, except that nothing is disposed after the
             // loop.
             try
             {
@@ -258,7 +258,7 @@ namespace QuadeRio
 
                     string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
                     string sSrcMboxAllFileTempDir;
-                    // Same rule as in btnConvert_Click: each file path must start with
+                    // Same rule as in ConvertToMbox: each file path must start with
                     // strSourceDirectory plus one '\'.
                     sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
 
@@ -304,7 +304,7 @@ namespace QuadeRio
 
                 strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
-                // Unlike btnConvert_Click, Explorer opens the output folder itself, not its
+                // Unlike ConvertToMbox, Explorer opens the output folder itself, not its
                 // parent.
                 string strFinalPST = txtOutput.Text;
 
@@ -337,10 +337,10 @@ namespace QuadeRio
             }
         }
 
-        // Convert each MBox into PDF
-        private void btnConvertPDF_each_Click()
+        // Convert each contact into a VCF file, or all into one VCF file per folder
+        private void ConvertToVcf()
         {
-            // Same per-file steps as btnConvert_Click, except that nothing is disposed after the
+            // Same per-file steps as ConvertToMbox, except that nothing is disposed after the
             // loop.
             try
             {
@@ -467,10 +467,10 @@ namespace QuadeRio
             }
         }
 
-        // Convert each MBox into EML
-        private void btnConvertEML_Click()
+        // Convert all contacts into one vCard text file per folder
+        private void ConvertToVCardText()
         {
-            // Same per-file steps as btnConvert_Click, except that nothing is disposed after the
+            // Same per-file steps as ConvertToMbox, except that nothing is disposed after the
             // loop.
             try
             {

@@ -52,13 +52,13 @@ namespace QuadeRio
                 return;
             }
             if (cmbFormat.SelectedIndex == 0)
-                btnConvert_Click();
+                ConvertToMbox();
             else if (cmbFormat.SelectedIndex == 1 || cmbFormat.SelectedIndex == 2)
-                btnConvertMSG_each_Click();
+                ConvertToHtml();
             else if (cmbFormat.SelectedIndex == 3)
-                btnConvertPDF_each_Click();
+                ConvertToVcf();
             else
-                btnConvertEML_Click();
+                ConvertToVCardText();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
