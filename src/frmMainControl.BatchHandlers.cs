@@ -20,7 +20,7 @@ namespace QuadeRio
 				int iCounter = 0;
 				// One pass per source file. The loop can end early, so the summary below also
 				// covers a partial run.
-				while (iCounter < srcMboxFiles.Count)
+				while (iCounter < srcMsgFiles.Count)
 				{
                     // This is checked before each file, so setting this flag mid-run lets the
                     // current file finish and stops before the next. The same flag picks the
@@ -33,22 +33,22 @@ namespace QuadeRio
                     if (blDemo == true && iPSTEmails >= 1)
                         break;
 
-                    string strMboxFileName;
+                    string strMsgFileName;
                     string sTemp = String.Empty;
-					strMboxFileName = String.Empty;
+					strMsgFileName = String.Empty;
 
 					int iPos;
                     // Only '\' is treated as a path separator anywhere in this method.
-                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    iPos = srcMsgFiles[iCounter].ToString().LastIndexOf('\\');
 					if (iPos != -1)
 					{
-                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
+                        strMsgFileName = srcMsgFiles[iCounter].ToString().Substring(iPos + 1);
                         // Holds the file name with its extension, because it is set before the
-                        // extension is stripped from strMboxFileName.
-                        strCurrentFileName = strMboxFileName;
-                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                        // extension is stripped from strMsgFileName.
+                        strCurrentFileName = strMsgFileName;
+                        if ((iPos = strMsgFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
-                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                            strMsgFileName = strMsgFileName.ToString().Substring(0, iPos);
 					}
 
 					// Get the destination file path
@@ -84,13 +84,13 @@ namespace QuadeRio
                         // output folder and no subfolders are rebuilt.
                         strDstPath = txtOutput.Text;
 					}
-                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
-                    string sSrcMboxAllFileTempDir;
+                    string sSrcMsgFileName = srcMsgFiles[iCounter].ToString();
+                    string sSrcMsgFileTempDir;
 
                     // This is the file's path relative to the source directory. It assumes every
-                    // entry in srcMboxFiles starts with strSourceDirectory followed by exactly one
-                    // '\'. For example, "C:\Mail\Box\A\B\in.mbox" gives "A\B\in.mbox".
-                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+                    // entry in srcMsgFiles starts with strSourceDirectory followed by exactly one
+                    // '\'. For example, "C:\Mail\Box\A\B\in.msg" gives "A\B\in.msg".
+                    sSrcMsgFileTempDir = sSrcMsgFileName.Substring(srcDirLength + 1);
 
                     // Get the destination file path
                     if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
@@ -101,14 +101,14 @@ namespace QuadeRio
                         while (iPos != -1)
                         {
                             // Store Folder path seperated by '\'
-                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+                            iPos = sSrcMsgFileTempDir.IndexOf('\\');
 
                             if (iPos == -1)
                                 break;
 
-                            // Peels off one folder level per pass. "A\B\in.mbox" adds "A", then
+                            // Peels off one folder level per pass. "A\B\in.msg" adds "A", then
                             // "B", giving "D:\Out\Box\A\B".
-                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+                            sTemp = sSrcMsgFileTempDir.Substring(0, iPos);
 
                             // Both branches extend strDstPath the same way, and only a missing
                             // folder is created. This CreateDirectory is outside the inner try, so
@@ -121,12 +121,12 @@ namespace QuadeRio
                             else
                                 strDstPath = strDstPath + "\\" + sTemp;
                 
-                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                            sSrcMsgFileTempDir = sSrcMsgFileTempDir.Remove(0, iPos + 1);
                         }
                     }
 
-                    // Convert the Mbox file
-                    ReadFolderStructure(iCounter, 4, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+                    // Convert the contact file
+                    ReadFolderStructure(iCounter, 4, null, strDstPath, srcMsgFiles[iCounter].ToString(), "");
 
                     // Advanced only after the conversion call, which receives iCounter as the file
                     // index and 4 as its second argument. The other handlers pass 3, 10 and 9 and
@@ -209,7 +209,7 @@ namespace QuadeRio
                 // Get Directory path length
                 int srcDirLength = strSourceDirectory.Length;
                 int iCounter = 0;
-                while (iCounter < srcMboxFiles.Count)
+                while (iCounter < srcMsgFiles.Count)
                 {
                     if (blCancel)
                         break;
@@ -217,17 +217,17 @@ namespace QuadeRio
                     if (blDemo == true && iPSTEmails >= 1)
                         break;
 
-                    string strMboxFileName = String.Empty;
+                    string strMsgFileName = String.Empty;
                     string sTemp = String.Empty;
                     int iPos;
-                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    iPos = srcMsgFiles[iCounter].ToString().LastIndexOf('\\');
                     if (iPos != -1)
                     {
-                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
-                        strCurrentFileName = strMboxFileName;
-                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                        strMsgFileName = srcMsgFiles[iCounter].ToString().Substring(iPos + 1);
+                        strCurrentFileName = strMsgFileName;
+                        if ((iPos = strMsgFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
-                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                            strMsgFileName = strMsgFileName.ToString().Substring(0, iPos);
                     }
 
                     // Get destination file path
@@ -256,11 +256,11 @@ namespace QuadeRio
                         strDstPath = txtOutput.Text;
                     }
 
-                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
-                    string sSrcMboxAllFileTempDir;
+                    string sSrcMsgFileName = srcMsgFiles[iCounter].ToString();
+                    string sSrcMsgFileTempDir;
                     // Same rule as in ConvertToMbox: each file path must start with
                     // strSourceDirectory plus one '\'.
-                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+                    sSrcMsgFileTempDir = sSrcMsgFileName.Substring(srcDirLength + 1);
 
                     // Get the destination file path
                     if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
@@ -270,12 +270,12 @@ namespace QuadeRio
                         while (iPos != -1)
                         {
                             // Store Folder path seperated by '\'
-                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+                            iPos = sSrcMsgFileTempDir.IndexOf('\\');
 
                             if (iPos == -1)
                                 break;
 
-                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+                            sTemp = sSrcMsgFileTempDir.Substring(0, iPos);
 
                             if (!Directory.Exists(strDstPath + "\\" + sTemp))
                             {
@@ -285,13 +285,13 @@ namespace QuadeRio
                             else
                                 strDstPath = strDstPath + "\\" + sTemp;
 
-                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                            sSrcMsgFileTempDir = sSrcMsgFileTempDir.Remove(0, iPos + 1);
                         }
 
                     }
 
-                    // Convert the Mbox file
-                    ReadFolderStructure(iCounter, 3, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+                    // Convert the contact file
+                    ReadFolderStructure(iCounter, 3, null, strDstPath, srcMsgFiles[iCounter].ToString(), "");
 
                     iCounter++;
                 }
@@ -347,24 +347,24 @@ namespace QuadeRio
                 // Get Directory path length
                 int srcDirLength = strSourceDirectory.Length;
                 int iCounter = 0;
-                while (iCounter < srcMboxFiles.Count)
+                while (iCounter < srcMsgFiles.Count)
                 {
                     // The cancel and demo checks are combined here but act the same as the two
                     // separate checks in the other handlers.
                     if (blCancel || (blDemo == true && iPSTEmails >= 1))
                         break;
 
-                    string strMboxFileName = String.Empty;
+                    string strMsgFileName = String.Empty;
                     string sTemp = String.Empty;
                     int iPos;
-                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    iPos = srcMsgFiles[iCounter].ToString().LastIndexOf('\\');
                     if (iPos != -1)
                     {
-                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
-                        strCurrentFileName = strMboxFileName;
-                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                        strMsgFileName = srcMsgFiles[iCounter].ToString().Substring(iPos + 1);
+                        strCurrentFileName = strMsgFileName;
+                        if ((iPos = strMsgFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
-                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                            strMsgFileName = strMsgFileName.ToString().Substring(0, iPos);
                     }
 
                     // Get the destination file path
@@ -393,11 +393,11 @@ namespace QuadeRio
                         strDstPath = txtOutput.Text;
                     }
 
-                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
-                    string sSrcMboxAllFileTempDir;
+                    string sSrcMsgFileName = srcMsgFiles[iCounter].ToString();
+                    string sSrcMsgFileTempDir;
 
                     // Same rule: each file path must start with strSourceDirectory plus one '\'.
-                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+                    sSrcMsgFileTempDir = sSrcMsgFileName.Substring(srcDirLength + 1);
 
                     // Get the destination file path
                     if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
@@ -405,12 +405,12 @@ namespace QuadeRio
                         while (iPos != -1)
                         {
                             // Store Folder path seperated by '\'
-                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+                            iPos = sSrcMsgFileTempDir.IndexOf('\\');
 
                             if (iPos == -1)
                                 break;
 
-                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+                            sTemp = sSrcMsgFileTempDir.Substring(0, iPos);
 
                             if (!Directory.Exists(strDstPath + "\\" + sTemp))
                             {
@@ -420,12 +420,12 @@ namespace QuadeRio
                             else
                                 strDstPath = strDstPath + "\\" + sTemp;
 
-                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                            sSrcMsgFileTempDir = sSrcMsgFileTempDir.Remove(0, iPos + 1);
                         }
                     }
 
-                    // Convert the Mbox file
-                    ReadFolderStructure(iCounter, 10, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+                    // Convert the contact file
+                    ReadFolderStructure(iCounter, 10, null, strDstPath, srcMsgFiles[iCounter].ToString(), "");
 
                     iCounter++;
                 }
@@ -480,7 +480,7 @@ namespace QuadeRio
 
                 // The for header does the increment that the other handlers write as iCounter++,
                 // so a break still leaves iCounter at the first unconverted file.
-                for (iCounter = 0; iCounter < srcMboxFiles.Count; iCounter++)
+                for (iCounter = 0; iCounter < srcMsgFiles.Count; iCounter++)
                 {
                     if (blCancel)
                         break;
@@ -488,17 +488,17 @@ namespace QuadeRio
                     if (blDemo == true && iPSTEmails >= 1)
                         break;
 
-                    string strMboxFileName = String.Empty;
+                    string strMsgFileName = String.Empty;
                     string sTemp = String.Empty;
                     int iPos;
-                    iPos = srcMboxFiles[iCounter].ToString().LastIndexOf('\\');
+                    iPos = srcMsgFiles[iCounter].ToString().LastIndexOf('\\');
                     if (iPos != -1)
                     {
-                        strMboxFileName = srcMboxFiles[iCounter].ToString().Substring(iPos + 1);
-                        strCurrentFileName = strMboxFileName;
-                        if ((iPos = strMboxFileName.ToString().LastIndexOf('.')) != -1)
+                        strMsgFileName = srcMsgFiles[iCounter].ToString().Substring(iPos + 1);
+                        strCurrentFileName = strMsgFileName;
+                        if ((iPos = strMsgFileName.ToString().LastIndexOf('.')) != -1)
                             // Remove File Extension
-                            strMboxFileName = strMboxFileName.ToString().Substring(0, iPos);
+                            strMsgFileName = strMsgFileName.ToString().Substring(0, iPos);
                     }
 
                     // Get the destination path
@@ -527,11 +527,11 @@ namespace QuadeRio
                         strDstPath = txtOutput.Text;
                     }
 
-                    string sSrcMboxAllFileName = srcMboxFiles[iCounter].ToString();
-                    string sSrcMboxAllFileTempDir;
+                    string sSrcMsgFileName = srcMsgFiles[iCounter].ToString();
+                    string sSrcMsgFileTempDir;
 
                     // Same rule: each file path must start with strSourceDirectory plus one '\'.
-                    sSrcMboxAllFileTempDir = sSrcMboxAllFileName.Substring(srcDirLength + 1);
+                    sSrcMsgFileTempDir = sSrcMsgFileName.Substring(srcDirLength + 1);
 
                     // Get the destination file path
                     if ((iPos = strSourceDirectory.ToString().LastIndexOf('\\')) != -1)
@@ -539,12 +539,12 @@ namespace QuadeRio
                         while (iPos != -1)
                         {
                             // Store Folder path seperated by '\'
-                            iPos = sSrcMboxAllFileTempDir.IndexOf('\\');
+                            iPos = sSrcMsgFileTempDir.IndexOf('\\');
 
                             if (iPos == -1)
                                 break;
 
-                            sTemp = sSrcMboxAllFileTempDir.Substring(0, iPos);
+                            sTemp = sSrcMsgFileTempDir.Substring(0, iPos);
 
                             if (!Directory.Exists(strDstPath + "\\" + sTemp))
                             {
@@ -554,12 +554,12 @@ namespace QuadeRio
                             else
                                 strDstPath = strDstPath + "\\" + sTemp;
 
-                            sSrcMboxAllFileTempDir = sSrcMboxAllFileTempDir.Remove(0, iPos + 1);
+                            sSrcMsgFileTempDir = sSrcMsgFileTempDir.Remove(0, iPos + 1);
                         }
                     }
 
-                    // Convert the Mbox file
-                    ReadFolderStructure(iCounter, 9, null, strDstPath, srcMboxFiles[iCounter].ToString(), "");
+                    // Convert the contact file
+                    ReadFolderStructure(iCounter, 9, null, strDstPath, srcMsgFiles[iCounter].ToString(), "");
 
                 }
 

@@ -17,7 +17,7 @@ namespace QuadeRio
         private int iSaveFormatIndex;
         private Aspose.Email.Storage.Mbox.MboxStorageWriter mbox;
         private string strSourceDirectory;
-        private ArrayList srcMboxFiles = new ArrayList();
+        private ArrayList srcMsgFiles = new ArrayList();
         // Cancel was clicked.
         private bool blCancel;
         // The name of the file being converted.
@@ -37,14 +37,14 @@ namespace QuadeRio
         {
             string strFolder = txtSource.Text.Trim().TrimEnd('\\', '/');
             strSourceDirectory = strFolder.Replace('/', '\\');
-            srcMboxFiles = new ArrayList();
+            srcMsgFiles = new ArrayList();
             iPSTEmails = 0;
             blCancel = false;
             iSaveFormatIndex = cmbFormat.SelectedIndex == 2 ? 8 : 0;
             try
             {
                 foreach (string strFile in Directory.GetFiles(strFolder, "*.msg", SearchOption.AllDirectories))
-                    srcMboxFiles.Add(strFile.Replace('/', '\\'));
+                    srcMsgFiles.Add(strFile.Replace('/', '\\'));
             }
             catch (Exception ex)
             {
