@@ -28,9 +28,9 @@ namespace QuadeRio
                     if (blCancel)
                         break;
 
-                    // In the demo, the loop stops once iPSTEmails reaches
+                    // In the demo, the loop stops once iConvertedContacts reaches
                     // 1. This is tested before any folder is created for the next file.
-                    if (blDemo == true && iPSTEmails >= 1)
+                    if (blDemo == true && iConvertedContacts >= 1)
                         break;
 
                     string strMsgFileName;
@@ -152,15 +152,15 @@ namespace QuadeRio
                 // The summary ends with the trimmed output folder text.
                 strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
-                string strFinalPST = String.Empty;
+                string strExplorerFolder = String.Empty;
                 // Explorer is opened on the parent of the output folder, with the trailing '\'
                 // kept: "D:\Out\Result" gives "D:\Out\". With no '\' in the output text,
-                // strFinalPST stays empty.
+                // strExplorerFolder stays empty.
                 int lastPos = txtOutput.Text.LastIndexOf('\\');
                 if (lastPos != -1)
                 {
-                    strFinalPST = txtOutput.Text.Substring(0);
-                    strFinalPST = strFinalPST.Remove(lastPos + 1);
+                    strExplorerFolder = txtOutput.Text.Substring(0);
+                    strExplorerFolder = strExplorerFolder.Remove(lastPos + 1);
                 }
 
                 SignedFileVerify();
@@ -174,9 +174,9 @@ namespace QuadeRio
                     result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
                 }
 
-                if (Directory.Exists(strFinalPST) == true)
+                if (Directory.Exists(strExplorerFolder) == true)
                 {
-                    Process.Start("explorer.exe", strFinalPST);
+                    Process.Start("explorer.exe", strExplorerFolder);
                 }
                 // Any failure starting the file named by GetCaseDbName is ignored, so it cannot
                 // replace the summary already shown with an error.
@@ -214,7 +214,7 @@ namespace QuadeRio
                     if (blCancel)
                         break;
 
-                    if (blDemo == true && iPSTEmails >= 1)
+                    if (blDemo == true && iConvertedContacts >= 1)
                         break;
 
                     string strMsgFileName = String.Empty;
@@ -306,7 +306,7 @@ namespace QuadeRio
 
                 // Unlike ConvertToMbox, Explorer opens the output folder itself, not its
                 // parent.
-                string strFinalPST = txtOutput.Text;
+                string strExplorerFolder = txtOutput.Text;
 
                 SignedFileVerify();
 
@@ -317,9 +317,9 @@ namespace QuadeRio
                     DialogResult result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
                 }
 
-                if (Directory.Exists(strFinalPST) == true)
+                if (Directory.Exists(strExplorerFolder) == true)
                 {
-                    Process.Start("explorer.exe", strFinalPST);
+                    Process.Start("explorer.exe", strExplorerFolder);
                 }
                 // Errors from this start are ignored so the summary already shown stands.
                 try
@@ -351,7 +351,7 @@ namespace QuadeRio
                 {
                     // The cancel and demo checks are combined here but act the same as the two
                     // separate checks in the other handlers.
-                    if (blCancel || (blDemo == true && iPSTEmails >= 1))
+                    if (blCancel || (blDemo == true && iConvertedContacts >= 1))
                         break;
 
                     string strMsgFileName = String.Empty;
@@ -439,7 +439,7 @@ namespace QuadeRio
                 strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
                 // Explorer opens the output folder itself.
-                string strFinalPST = txtOutput.Text;
+                string strExplorerFolder = txtOutput.Text;
 
                 SignedFileVerify();
 
@@ -450,8 +450,8 @@ namespace QuadeRio
                     TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
                 }
 
-                if (Directory.Exists(strFinalPST) == true)
-                    Process.Start("explorer.exe", strFinalPST);
+                if (Directory.Exists(strExplorerFolder) == true)
+                    Process.Start("explorer.exe", strExplorerFolder);
 
                 try
                 {
@@ -485,7 +485,7 @@ namespace QuadeRio
                     if (blCancel)
                         break;
 
-                    if (blDemo == true && iPSTEmails >= 1)
+                    if (blDemo == true && iConvertedContacts >= 1)
                         break;
 
                     string strMsgFileName = String.Empty;
@@ -572,7 +572,7 @@ namespace QuadeRio
                 strMessage = strMessage + resourceManager.GetString("strMSGFileFormat") + txtOutput.Text.Trim();
 
                 // Explorer opens the output folder itself.
-                string strFinalPST = txtOutput.Text;
+                string strExplorerFolder = txtOutput.Text;
 
                 SignedFileVerify();
 
@@ -584,9 +584,9 @@ namespace QuadeRio
                     strMessage = (string)resourceManager.GetObject("strDemoLimit");
                     result = TopMostMessageBox.Show(strMessage, strMessageBoxCaption);
                 }
-                if (Directory.Exists(strFinalPST) == true)
+                if (Directory.Exists(strExplorerFolder) == true)
                 {
-                    Process.Start("explorer.exe", strFinalPST);
+                    Process.Start("explorer.exe", strExplorerFolder);
                 }
 
                 try

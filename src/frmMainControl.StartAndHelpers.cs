@@ -12,7 +12,7 @@ namespace QuadeRio
         // The demo limit: true from the start, and nothing in the project sets it false.
         private bool blDemo = true;
         // Contacts converted in this run.
-        private int iPSTEmails;
+        private int iConvertedContacts;
         // 8 saves type 3 as MHTML instead of HTML; 4 saves type 2 as .eml.OLD.
         private int iSaveFormatIndex;
         private Aspose.Email.Storage.Mbox.MboxStorageWriter mbox;
@@ -38,7 +38,7 @@ namespace QuadeRio
             string strFolder = txtSource.Text.Trim().TrimEnd('\\', '/');
             strSourceDirectory = strFolder.Replace('/', '\\');
             srcMsgFiles = new ArrayList();
-            iPSTEmails = 0;
+            iConvertedContacts = 0;
             blCancel = false;
             iSaveFormatIndex = cmbFormat.SelectedIndex == 2 ? 8 : 0;
             try

@@ -19,8 +19,8 @@ namespace QuadeRio
         {
             try
             {
-                string fileName_PST_To_PST = string.Empty;
-                string Filename_RFC822 = string.Empty;
+                string strVCardTextFile = string.Empty;
+                string strFolderVcfFile = string.Empty;
                 if (iSavingType == 4)
                 {
                     string filNm = string.Empty;
@@ -47,11 +47,11 @@ namespace QuadeRio
                     if (last_bSlash != -1)
                         fName = folderPath.Substring(last_bSlash + 1);
                     string outPutPath = folderPath + "\\" + fName + ".vcf";
-                    fileName_PST_To_PST = outPutPath;
-                    if (!System.IO.File.Exists(fileName_PST_To_PST))
+                    strVCardTextFile = outPutPath;
+                    if (!System.IO.File.Exists(strVCardTextFile))
                     {
                         string strBegin = "BEGIN:VCARD";
-                        System.IO.File.WriteAllText(fileName_PST_To_PST, strBegin, System.Text.Encoding.UTF8);
+                        System.IO.File.WriteAllText(strVCardTextFile, strBegin, System.Text.Encoding.UTF8);
                     }
                 }
                 else if (iSavingType == 10)
@@ -61,14 +61,14 @@ namespace QuadeRio
                     if (last_bSlash != -1)
                         fName = folderPath.Substring(last_bSlash + 1);
                     string outPutPath = folderPath + "\\" + fName + ".vcf";
-                    Filename_RFC822 = outPutPath;
+                    strFolderVcfFile = outPutPath;
                 }
                 try
                 {
-                    if (blDemo == true && iPSTEmails >= 1)
+                    if (blDemo == true && iConvertedContacts >= 1)
                         return;
-                    ShowTransferredCount(iPSTEmails + 1);
-                    iPSTEmails = iPSTEmails + 1;
+                    ShowTransferredCount(iConvertedContacts + 1);
+                    iConvertedContacts = iConvertedContacts + 1;
                     ContactsClass instance_Contact = new ContactsClass();
                     Aspose.Email.Mapi.MapiMessage msgMapi = Aspose.Email.Mapi.MapiMessage.FromFile(strTreePath);
                     Aspose.Email.Mapi.MapiContact contact = (Aspose.Email.Mapi.MapiContact)msgMapi.ToMapiMessageItem();
@@ -1151,8 +1151,8 @@ namespace QuadeRio
                     {
                         string vcfInfo = string.Empty;
                         vcfInfo = GetvCardInformation(contact);
-                        File.AppendAllText(fileName_PST_To_PST, Environment.NewLine);
-                        File.AppendAllText(fileName_PST_To_PST, vcfInfo);
+                        File.AppendAllText(strVCardTextFile, Environment.NewLine);
+                        File.AppendAllText(strVCardTextFile, vcfInfo);
                     }
                     else if (iSavingType == 10)
                     {
@@ -1220,14 +1220,14 @@ namespace QuadeRio
                                 catch
                                 {
                                 }
-                                if (!System.IO.File.Exists(Filename_RFC822))
-                                    System.IO.File.Copy(TempFile, Filename_RFC822, true);
+                                if (!System.IO.File.Exists(strFolderVcfFile))
+                                    System.IO.File.Copy(TempFile, strFolderVcfFile, true);
                                 else
                                 {
                                     byte[] getfileBytes = System.IO.File.ReadAllBytes(TempFile);
                                     string strFileContent = System.Text.Encoding.UTF8.GetString(getfileBytes);
-                                    File.AppendAllText(Filename_RFC822, Environment.NewLine);
-                                    File.AppendAllText(Filename_RFC822, strFileContent);
+                                    File.AppendAllText(strFolderVcfFile, Environment.NewLine);
+                                    File.AppendAllText(strFolderVcfFile, strFileContent);
                                 }
                                 System.IO.File.Delete(TempFile);
                             }
