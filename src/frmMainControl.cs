@@ -34,7 +34,7 @@ namespace QuadeRio
                     {
                         if (mbox != null)
                         {
-                            ((Aspose.Email.Storage.Mbox.MboxStorageWriter)mbox).Dispose();
+                            mbox.Dispose();
                             mbox = null;
                         }
                         mbox = new Aspose.Email.Storage.Mbox.MboxrdStorageWriter(outPutPath, false);
@@ -312,9 +312,8 @@ namespace QuadeRio
                     if (System.IO.File.Exists(tempPath))
                         System.IO.File.Delete(tempPath);
                     contact.Save(tempPath, Aspose.Email.Mapi.ContactSaveFormat.Msg);
-                    var getMsg1 = Aspose.Email.MailMessage.Load(tempPath);
-                    Aspose.Email.Mapi.MapiMessage getMsg = Aspose.Email.Mapi.MapiMessage.FromMailMessage(getMsg1, Aspose.Email.Mapi.MapiConversionOptions.UnicodeFormat);
-                    var aspMsg = getMsg1;
+                    var aspMsg = Aspose.Email.MailMessage.Load(tempPath);
+                    Aspose.Email.Mapi.MapiMessage getMsg = Aspose.Email.Mapi.MapiMessage.FromMailMessage(aspMsg, Aspose.Email.Mapi.MapiConversionOptions.UnicodeFormat);
 
 
 
@@ -524,11 +523,10 @@ namespace QuadeRio
                                     System.IO.File.Delete(Filenametopdf);
                                 else
                                     Filenametopdf = folderPath + "\\" + num.ToString() + ".html";
-                                string tempName = Filenametopdf;
-                                aspMsg.Save(tempName, Aspose.Email.SaveOptions.DefaultHtml);
+                                aspMsg.Save(Filenametopdf, Aspose.Email.SaveOptions.DefaultHtml);
                                 if (System.IO.File.Exists(File_Path))
                                     System.IO.File.Delete(File_Path);
-                                byte[] getfileBytes = System.IO.File.ReadAllBytes(tempName);
+                                byte[] getfileBytes = System.IO.File.ReadAllBytes(Filenametopdf);
                                 var getMsg11 = Aspose.Email.Mapi.MapiMessage.FromMailMessage(aspMsg, Aspose.Email.Mapi.MapiConversionOptions.UnicodeFormat);
                                 string strDate = string.Empty;
                                 try
@@ -645,7 +643,6 @@ namespace QuadeRio
                                     {
                                         msg = msg + "<tr><td><STRONG>" + "Subject:</STRONG>&nbsp;</td>" + "<td>" + aspMsg.Subject.ToString() + "</td></tr>";
                                         fName = aspMsg.Subject.ToString();
-                                        string MSGValue = fName.Trim();
                                         fName = fName.Replace(":", "_");
                                         fName = fName.Replace("*", "_");
                                         fName = fName.Replace("?", "_");
@@ -667,7 +664,7 @@ namespace QuadeRio
                                 msg += Environment.NewLine;
                                 msg += System.Text.Encoding.UTF8.GetString(getfileBytes);
                                 msg += "</html>";
-                                System.IO.File.WriteAllBytes(tempName, System.Text.Encoding.UTF8.GetBytes(msg));
+                                System.IO.File.WriteAllBytes(Filenametopdf, System.Text.Encoding.UTF8.GetBytes(msg));
                             }
                             catch
                             {
@@ -702,7 +699,7 @@ namespace QuadeRio
                     }
                     else if (iSavingType == 4)
                     {
-                        ((Aspose.Email.Storage.Mbox.MboxStorageWriter)mbox).WriteMessage(aspMsg);
+                        mbox.WriteMessage(aspMsg);
                     }
                     else if (iSavingType == 5)
                     {
@@ -837,7 +834,6 @@ namespace QuadeRio
                                 {
                                     msg = msg + "<tr><td><STRONG>" + "Subject:</STRONG>&nbsp;</td>" + "<td>" + aspMsg.Subject.ToString() + "</td></tr>";
                                     fName = aspMsg.Subject.ToString();
-                                    string MSGValue = fName.Trim();
                                     fName = fName.Replace(":", "_");
                                     fName = fName.Replace("*", "_");
                                     fName = fName.Replace("?", "_");
@@ -1014,8 +1010,7 @@ namespace QuadeRio
                                 var outPutFileName = dic + "\\" + Filename;
                                 if (System.IO.File.Exists(outPutFileName))
                                 {
-                                    var tempName = num.ToString() + "_" + Filename;
-                                    Filename = tempName;
+                                    Filename = num.ToString() + "_" + Filename;
                                     outPutFileName = dic + "\\" + Filename;
                                 }
                                 attach.Save(outPutFileName);
@@ -1084,7 +1079,6 @@ namespace QuadeRio
                                 {
                                     msg = msg + "<tr><td><STRONG>" + "Subject:</STRONG>&nbsp;</td>" + "<td>" + aspMsg11.Subject.ToString() + "</td></tr>";
                                     fName = aspMsg11.Subject.ToString();
-                                    string MSGValue = fName.Trim();
                                     fName = fName.Replace(":", "_");
                                     fName = fName.Replace("*", "_");
                                     fName = fName.Replace("?", "_");
