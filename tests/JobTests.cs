@@ -14,7 +14,7 @@ using OutlookStorage = MsgReader.Outlook.Storage;
 
 namespace QuadeRio.Tests
 {
-    // One test a job of ../shared/JOBS.md, through the window as the program joins it.
+    // One test a conversion, through the window as the program joins it.
     public class JobTests
     {
         private readonly string source = Driver.NewFolder("Box");
